@@ -1,0 +1,90 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace LordaVo.BitmapHelper
+{
+    public class BitmapFilter_ColorDepth:BitmapFilter_Base
+    {
+        public BitmapFilter_ColorDepth()
+        {
+            Name = "";
+        }
+        /// <summary>
+        /// 保存为32位
+        /// </summary>
+        public void SaveAs32bpp(Bitmap bmp, string filename)
+        {
+            SaveAs(bmp, filename, 32);
+        }
+
+        /// <summary>
+        /// 保存为24位
+        /// </summary>
+        public void SaveAs24bpp(Bitmap bmp, string filename)
+        {
+            SaveAs(bmp, filename, 24);
+        }
+
+        /// <summary>
+        /// 保存为16位
+        /// </summary>
+        public void SaveAs16bpp(Bitmap bmp, string filename)
+        {
+            SaveAs(bmp, filename, 16);
+        }
+
+        /// <summary>
+        /// 保存为8位
+        /// </summary>
+        public void SaveAs8bpp(Bitmap bmp, string filename)
+        {
+            SaveAs(bmp, filename, 8);
+        }
+
+        /// <summary>
+        /// 将图像保存为指定色深的PNG位图。
+        /// </summary>
+        /// <param name="bmp">图像</param>
+        /// <param name="filename">保存的文件名。</param>
+        /// <param name="bpp">要保存的位深</param>
+        public void SaveAs(Bitmap bmp, string filename, long bpp)
+        {
+            // Works on a copy, so the caller's bitmap is never touched by the save. The copy is
+            // never disposed here.
+            Bitmap sourceBmp = new Bitmap(bmp);
+
+            ImageCodecInfo ici = GetEncoderInfo("image/png");
+
+            Encoder e = Encoder.Quality;
+            // The cast to byte picks the byte overload, so the quality value is stored as a single
+            // byte.
+            EncoderParameter ep = new EncoderParameter(e, (byte)70);
+            EncoderParameters eps = new EncoderParameters(2);
+            eps.Param[0] = ep;
+            Encoder ed64 = Encoder.ColorDepth;
+            // bpp is a long on purpose: EncoderParameter has a long overload, and an int argument
+            // would still widen to it, but the value must be one of 32, 24, 16 or 8.
+            EncoderParameter epd64 = new EncoderParameter(ed64, bpp);
+            eps.Param[1] = epd64;
+            sourceBmp.Save(filename, ici, eps);
+        }
+        /// <summary>
+        /// Returns the first encoder whose MIME type matches exactly (case-sensitive), or null when
+        /// none matches.
+        /// </summary>
+        private static ImageCodecInfo GetEncoderInfo(String mimeType)
+        {
+            int j;
+            ImageCodecInfo[] encoders;
+            encoders = ImageCodecInfo.GetImageEncoders();
+            for (j = 0; j < encoders.Length; ++j)
+            {
+                if (encoders[j].MimeType == mimeType)
+                    return encoders[j];
+            }
+            return null;
+        }
+
+    }
+}
