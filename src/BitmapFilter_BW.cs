@@ -23,7 +23,7 @@ namespace LordaVo.BitmapHelper
         /// </summary>
         public BitmapFilter_BW()
         {
-            Name = Properties.Resources.txt_blackwhite;
+            Name = LordaVo.MyBitmap.Properties.Resources.txt_blackwhite;
             ParallelSupport = true;
         }
 
