@@ -118,7 +118,7 @@ namespace LordaVo.BitmapHelper
                     curr = *src;
 
                     // upper left
-                    value = curr - src[-stride - 1];
+                    value = curr - src[-stride - 3];
                     if (value < 0)
                     {
                         value = -value;
@@ -140,7 +140,7 @@ namespace LordaVo.BitmapHelper
                     }
 
                     // upper right
-                    value = curr - src[-stride + 1];
+                    value = curr - src[-stride + 3];
                     if (value < 0)
                     {
                         value = -value;
@@ -151,7 +151,7 @@ namespace LordaVo.BitmapHelper
                     }
 
                     // left
-                    value = curr - src[-1];
+                    value = curr - src[-3];
                     if (value < 0)
                     {
                         value = -value;
@@ -162,7 +162,7 @@ namespace LordaVo.BitmapHelper
                     }
 
                     // right
-                    value = curr - src[1];
+                    value = curr - src[3];
                     if (value < 0)
                     {
                         value = -value;
@@ -173,7 +173,7 @@ namespace LordaVo.BitmapHelper
                     }
 
                     // lower left
-                    value = curr - src[stride - 1];
+                    value = curr - src[stride - 3];
                     if (value < 0)
                     {
                         value = -value;
@@ -195,7 +195,7 @@ namespace LordaVo.BitmapHelper
                     }
 
                     // lower right
-                    value = curr - src[stride + 1];
+                    value = curr - src[stride + 3];
                     if (value < 0)
                     {
                         value = -value;

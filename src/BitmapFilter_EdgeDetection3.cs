@@ -114,7 +114,7 @@ namespace LordaVo.BitmapHelper
                     max = 0;
 
                     // upper left
-                    value = src[-stride - 1] - src[+stride + 1];
+                    value = src[-stride - 3] - src[+stride + 3];
                     if (value < 0)
                     {
                         value = -value;
@@ -125,7 +125,7 @@ namespace LordaVo.BitmapHelper
                     }
 
                     // upper right
-                    value = src[-stride + 1] - src[stride - 1];
+                    value = src[-stride + 3] - src[stride - 3];
                     if (value < 0)
                     {
                         value = -value;
@@ -147,7 +147,7 @@ namespace LordaVo.BitmapHelper
                     }
 
                     // left
-                    value = src[-1] - src[1];
+                    value = src[-3] - src[3];
                     if (value < 0)
                     {
                         value = -value;
