@@ -74,7 +74,7 @@ namespace LordaVo.BitmapHelper
 
             if (BitmapGlobal.Parallel_Working == false)
             {
-                Compute(0, source.Height, baseSrc, baseDst, stride, size, source.Width);
+                Compute(0, source.Height, baseSrc, baseDst, stride, size, source.Width, height);
             }
             else
             {
@@ -104,12 +104,12 @@ namespace LordaVo.BitmapHelper
                         stop = step * (index + 1) - abstand;
                     }
 
-                    Compute(start, stop, baseSrc, baseDst, stride, size, width);
+                    Compute(start, stop, baseSrc, baseDst, stride, size, width, height);
                 });
                 // Rows within abstand of each band boundary were left out of the parallel bands,
                 // so these seams are computed here, one after another, once all bands have
                 // finished.
-                for (int x = 1; x < Abschnitte; x++) Compute(Math.Max(0, step * x - abstand), Math.Min(height, step * x + abstand), baseSrc, baseDst, stride, size, width);
+                for (int x = 1; x < Abschnitte; x++) Compute(Math.Max(0, step * x - abstand), Math.Min(height, step * x + abstand), baseSrc, baseDst, stride, size, width, height);
             }
 
             // Both images are unlocked before the source is disposed, and only after all Compute
@@ -122,7 +122,7 @@ namespace LordaVo.BitmapHelper
             return newBitmap;
         }
         // -------------------------------------------------------------------------
-        private unsafe void Compute(int startY, int stopY, byte* baseSrc, byte* baseDst, int stride, int size, int stopX)
+        private unsafe void Compute(int startY, int stopY, byte* baseSrc, byte* baseDst, int stride, int size, int stopX, int height)
         {
             // For an even size the window is not centred. Size 4 gives offsets -2 to +1.
             int sizehalf = size >> 1; // size / 2
@@ -140,12 +140,12 @@ namespace LordaVo.BitmapHelper
                     {
                         int calY = dy - sizehalf;
                         int posY = y + calY;
-                        // The neighbourhood only reaches rows inside [startY, stopY), so rows near
-                        // a range edge use a shortened kernel.
-                        if (posY < startY) continue;
-                        // posY only grows with dy, so once it passes stopY no later dy can fall
-                        // inside, and break ends the loop.
-                        if (posY >= stopY) break;
+                        // The neighbourhood stops only at the image's edges, so a band gives the
+                        // same rows as the whole image.
+                        if (posY < 0) continue;
+                        // posY only grows with dy, so once it passes the last row no later dy can
+                        // fall inside, and break ends the loop.
+                        if (posY >= height) break;
 
                         for (int dx = 0; dx < size; dx++) // kernel dx
                         {
