@@ -50,9 +50,11 @@ namespace LordaVo.BitmapHelper
         /// <param name="bpp">要保存的位深</param>
         public void SaveAs(Bitmap bmp, string filename, long bpp)
         {
-            // Works on a copy, so the caller's bitmap is never touched by the save. The copy is
-            // never disposed here.
-            Bitmap sourceBmp = new Bitmap(bmp);
+            // Works on a copy in the pixel format of bpp, since the PNG encoder takes its depth
+            // from the bitmap and not from the ColorDepth parameter. The caller's bitmap is never
+            // touched by the save, and the copy is disposed after it.
+            PixelFormat format = bpp == 8 ? PixelFormat.Format8bppIndexed : bpp == 16 ? PixelFormat.Format16bppRgb565 : bpp == 24 ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppArgb;
+            Bitmap sourceBmp = bmp.Clone(new Rectangle(0, 0, bmp.Width, bmp.Height), format);
 
             ImageCodecInfo ici = GetEncoderInfo("image/png");
 
@@ -68,6 +70,7 @@ namespace LordaVo.BitmapHelper
             EncoderParameter epd64 = new EncoderParameter(ed64, bpp);
             eps.Param[1] = epd64;
             sourceBmp.Save(filename, ici, eps);
+            sourceBmp.Dispose();
         }
         /// <summary>
         /// Returns the first encoder whose MIME type matches exactly (case-sensitive), or null when

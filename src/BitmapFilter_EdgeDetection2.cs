@@ -29,7 +29,7 @@ namespace LordaVo.BitmapHelper
         {
             // Works on a gray copy that is disposed at the end. The caller's bitmap is left as it
             // is, and the returned target belongs to the caller.
-            Bitmap source = m_GrayFilter.Convert(source2);
+            Bitmap source = m_GrayFilter.Convert(Copy.CC(source2));
             var target = new Bitmap(source.Width, source.Height, source.PixelFormat);
 
             BitmapData sourceData =
@@ -77,11 +77,11 @@ namespace LordaVo.BitmapHelper
                         if (index == 0)
                         {
                             yStart = 1;
-                            yStop = step;
+                            yStop = Math.Min(step, heightM1);
                         }
                         else if (index == numberOfSections - 1)
                         {
-                            yStart = step*index;
+                            yStart = Math.Max(step*index, 1);
                             yStop = heightM1;
                         }
                         else

@@ -56,7 +56,7 @@ namespace LordaVo.BitmapHelper
 
         public override Bitmap Convert(Bitmap bmp)
         {
-            Bitmap source = m_GrayFilter.Convert(bmp);
+            Bitmap source = m_GrayFilter.Convert(Copy.CC(bmp));
             double s = m_smooth;
             op.Bitmap = source;
             Point imageSize = op.PixelSize;

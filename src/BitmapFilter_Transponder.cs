@@ -102,7 +102,7 @@ namespace LordaVo.BitmapHelper
 			ListFilename = listfilename;
 			// The list is cleared before parsing, so a file with no Symbol nodes leaves the filter
 			// with no symbols.
-			Symbol_bitmaps.Clear();
+			lock (lockThis1) Symbol_bitmaps.Clear();
 
 			XmlDocument xmlDoc = new XmlDocument();
 			// Setting XmlResolver to null stops the loader from resolving external entities or a
@@ -157,9 +157,9 @@ namespace LordaVo.BitmapHelper
 			OverlayAlpha = MyConvert.ToFloat(MyXML.FromList(node, "Alpha"));
 			ListFilename = MyXML.FromList(node, "ListFilename");
 			XmlNodeList nodes = node.ChildNodes;
-			node = MyXML.FromList(nodes, "TCPIP");
-			TCP_Client.PORT = MyConvert.ToInt(node.Attributes["Port"].InnerText);
-			TCP_Client.SERVER_IP = node.Attributes["IP"].InnerText;
+			XmlNode tcpip = MyXML.FromList(nodes, "TCPIP");
+			TCP_Client.PORT = MyConvert.ToInt(tcpip.Attributes["Port"].InnerText);
+			TCP_Client.SERVER_IP = tcpip.Attributes["IP"].InnerText;
 			// The list is loaded only after the alpha and TCP settings, so a missing list file
 			// still leaves those settings applied.
 			if (!string.IsNullOrEmpty(ListFilename))

@@ -54,7 +54,7 @@ namespace LordaVo.BitmapHelper
 
 	      int i = 0;
 	      for (i = 0; i < 100; i++)
-	        Default(bmp1200x970);
+	        Default(bmp1200x970).Dispose();
 
 	      st.Stop();
 	      long t1 = st.ElapsedMilliseconds;
@@ -62,10 +62,14 @@ namespace LordaVo.BitmapHelper
 	      // Start resumes without a reset, so t2 includes the time already counted in t1.
 	      st.Start();
 	      for (i = 0; i < 100; i++)
-	        CC(bmp1200x970);
+	        CC(bmp1200x970).Dispose();
 
 	      st.Stop();
 	      long t2 = st.ElapsedMilliseconds;
+	      bmp320x240.Dispose();
+	      bmp640x480.Dispose();
+	      bmp1024x768.Dispose();
+	      bmp1200x970.Dispose();
 	    }
 
 	

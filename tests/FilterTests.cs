@@ -50,11 +50,18 @@ namespace MyBitmap.Tests
         [InlineData(typeof(BitmapFilter_EdgeDetection3), true)]
         public void EdgeDetectionMarksBothSidesOfAStep(Type type, bool parallel)
         {
+            // The outer rows and columns stay black, also in a band of its own, and the caller's
+            // bitmap is left as it is.
             Bitmap bmp = TestImages.Make(12, 10, (x, y) => x < 6 ? Color.Black : Color.White);
             Bitmap result = TestImages.Convert((BitmapFilter_Base)Activator.CreateInstance(type), bmp, parallel);
-            for (int y = 1; y < 9; y++)
-                for (int x = 1; x < 11; x++)
-                    Assert.True((x == 5 || x == 6 ? 255 : 0) == result.GetPixel(x, y).R, "pixel " + x + "," + y);
+            for (int y = 0; y < 10; y++)
+                for (int x = 0; x < 12; x++)
+                    Assert.True((y > 0 && y < 9 && (x == 5 || x == 6) ? 255 : 0) == result.GetPixel(x, y).R, "pixel " + x + "," + y);
+            Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(11, 9).ToArgb());
+            // Two rows are fewer than the sections with three or more processors, and have no inner row.
+            Bitmap flat = TestImages.Convert((BitmapFilter_Base)Activator.CreateInstance(type), TestImages.Make(12, 2, (x, y) => x < 6 ? Color.Black : Color.White), parallel);
+            for (int x = 0; x < 12; x++)
+                Assert.Equal(0, flat.GetPixel(x, 0).R);
         }
 
         [Fact]
@@ -86,6 +93,7 @@ namespace MyBitmap.Tests
             Bitmap result = new BitmapFilter_Normalize().Convert(bmp);
             Assert.Equal(Color.FromArgb(255, 255, 255), result.GetPixel(1, 1));
             Assert.Equal(Color.FromArgb(0, 0, 0), result.GetPixel(0, 0));
+            Assert.Equal(Color.FromArgb(100, 100, 100), bmp.GetPixel(1, 1));
         }
 
         [Fact]
@@ -110,6 +118,8 @@ namespace MyBitmap.Tests
                 Assert.Equal(ImageFormat.Png, loaded.RawFormat);
                 TestImages.SamePixels(bmp, loaded);
             }
+            // A 24-bit PNG has colour type 2 (RGB) in its header.
+            Assert.Equal(2, File.ReadAllBytes(file)[25]);
             File.Delete(file);
         }
 
