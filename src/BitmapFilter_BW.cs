@@ -117,12 +117,11 @@ namespace LordaVo.BitmapHelper
             {
                 int width = bmp.Width;
                 int height = bmp.Height;
-                Action<int> options = null;
                 // The parallel loop has to finish inside this using block, because the rows are
                 // accessed through fastbmp.
                 using (FastBitmap fastbmp = new FastBitmap(bmp))
                 {
-                    options = j =>
+                    Action<int> processRow = j =>
                     {
                         FastBitmap24.PixelData* p = fastbmp.GetInitialPixelForRow(j);
                         for (int x = 0; x < width; x++)
@@ -144,7 +143,7 @@ namespace LordaVo.BitmapHelper
                     };
                     // Each call to the delegate handles exactly one row, so no two tasks ever
                     // write the same pixel.
-                    System.Threading.Tasks.Parallel.For(0, height, options);
+                    System.Threading.Tasks.Parallel.For(0, height, processRow);
                 }
             }
             return bmp;

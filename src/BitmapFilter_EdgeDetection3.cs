@@ -25,11 +25,11 @@ namespace LordaVo.BitmapHelper
             ParallelSupport = true;
         }
 
-        public override Bitmap Convert(Bitmap source2)
+        public override Bitmap Convert(Bitmap bmp)
         {
             // Works on a gray copy that is disposed at the end. The caller's bitmap is left as it
             // is, and the returned target belongs to the caller.
-            Bitmap source = m_GrayFilter.Convert(Copy.CC(source2));
+            Bitmap source = m_GrayFilter.Convert(Copy.CC(bmp));
             var target = new Bitmap(source.Width, source.Height, source.PixelFormat);
 
             BitmapData sourceData =

@@ -85,14 +85,14 @@ namespace LordaVo.BitmapHelper
                             byte right = (*op.PixelAt(j + 1, i)).gray;
                             byte left = (*op.PixelAt(j - 1, i)).gray;
                             byte top = (*op.PixelAt(j, i - 1)).gray;
-                            double val2 = center - top;
-                            double val4 = center - bottom;
-                            double val1 = center - left;
-                            double val3 = center - right;
+                            double diffTop = center - top;
+                            double diffBottom = center - bottom;
+                            double diffLeft = center - left;
+                            double diffRight = center - right;
                             // This equals center + s*(4*center - the four neighbours). For
                             // example, centre 100, neighbours 90 each and Smooth 33 give 100 +
                             // 33*40 = 1420, so values leave 0..255.
-                            res = center + s*(val1 + val3 + val4 + val2);
+                            res = center + s*(diffLeft + diffRight + diffBottom + diffTop);
                         }
                         output[j, i] = res;
 

@@ -80,21 +80,21 @@ namespace LordaVo.BitmapHelper
 		public static FastBitmapW24 FastLock24(this Bitmap bitmap)
 		{
 			// The returned wrapper is already locked and the caller must unlock it.
-			FastBitmapW24 test = new FastBitmapW24(bitmap);
-			test.Lock();
-			return test;
+			FastBitmapW24 fast = new FastBitmapW24(bitmap);
+			fast.Lock();
+			return fast;
 		}
 		public static FastBitmapW24 FastLock24_R(this Bitmap bitmap)
 		{
-			FastBitmapW24 test = new FastBitmapW24(bitmap);
-			test.Lock(ImageLockMode.ReadOnly);
-			return test;
+			FastBitmapW24 fast = new FastBitmapW24(bitmap);
+			fast.Lock(ImageLockMode.ReadOnly);
+			return fast;
 		}
 		public static FastBitmapW24 FastLock24_RW(this Bitmap bitmap)
 		{
-			FastBitmapW24 test = new FastBitmapW24(bitmap);
-			test.Lock(ImageLockMode.ReadWrite);
-			return test;
+			FastBitmapW24 fast = new FastBitmapW24(bitmap);
+			fast.Lock(ImageLockMode.ReadWrite);
+			return fast;
 		}
 	}
 }
