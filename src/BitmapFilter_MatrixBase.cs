@@ -64,10 +64,10 @@ namespace LordaVo.BitmapHelper
             ColorMatrix Temp = new ColorMatrix();
             int Iterator, Iterator2;
             int Dimension = 5;
-            float[] Column = new float[5];
-            for (Iterator = 0; Iterator < 5; Iterator++)
+            float[] Column = new float[Dimension];
+            for (Iterator = 0; Iterator < Dimension; Iterator++)
             {
-                for (Iterator2 = 0; Iterator2 < 5; Iterator2++)
+                for (Iterator2 = 0; Iterator2 < Dimension; Iterator2++)
                 {
                     // Copies column Iterator of f1 so each product entry is a row of f2 times this
                     // column.
