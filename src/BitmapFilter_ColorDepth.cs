@@ -58,17 +58,13 @@ namespace LordaVo.BitmapHelper
 
             ImageCodecInfo ici = GetEncoderInfo("image/png");
 
-            Encoder e = Encoder.Quality;
+            EncoderParameters eps = new EncoderParameters(2);
             // The cast to byte picks the byte overload, so the quality value is stored as a single
             // byte.
-            EncoderParameter ep = new EncoderParameter(e, (byte)70);
-            EncoderParameters eps = new EncoderParameters(2);
-            eps.Param[0] = ep;
-            Encoder ed64 = Encoder.ColorDepth;
+            eps.Param[0] = new EncoderParameter(Encoder.Quality, (byte)70);
             // bpp is a long on purpose: EncoderParameter has a long overload, and an int argument
             // would still widen to it, but the value must be one of 32, 24, 16 or 8.
-            EncoderParameter epd64 = new EncoderParameter(ed64, bpp);
-            eps.Param[1] = epd64;
+            eps.Param[1] = new EncoderParameter(Encoder.ColorDepth, bpp);
             sourceBmp.Save(filename, ici, eps);
             sourceBmp.Dispose();
         }

@@ -74,13 +74,13 @@ namespace LordaVo.BitmapHelper
 
             if (BitmapGlobal.Parallel_Working == false)
             {
-                Compute(0, source.Height, baseSrc, baseDst, stride, size, source.Width, height);
+                Compute(0, height, baseSrc, baseDst, stride, size, width, height);
             }
             else
             {
                 int Abschnitte = Math.Min(Environment.ProcessorCount, 8);
-                int step = (int)(height / Abschnitte);
-                int abstand = (int)(size);
+                int step = height / Abschnitte;
+                int abstand = size;
                 // Example: height 100, 4 bands, size 3 gives step 25. The bands cover rows 0-22,
                 // 28-47, 53-72 and 78-100, and the seams 22-28, 47-53 and 72-78 are filled
                 // afterwards.
@@ -95,12 +95,12 @@ namespace LordaVo.BitmapHelper
                     }
                     else if (index == Abschnitte - 1)
                     {
-                        start = step * (index) + abstand;
-                        stop = (int)(height);
+                        start = step * index + abstand;
+                        stop = height;
                     }
                     else
                     {
-                        start = step * (index) + abstand;
+                        start = step * index + abstand;
                         stop = step * (index + 1) - abstand;
                     }
 

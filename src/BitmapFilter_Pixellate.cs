@@ -131,9 +131,8 @@ namespace LordaVo.BitmapHelper
 
         public override Bitmap Convert(Bitmap bmp, object size)
         {
-            var ssize = (Size) size;
             // Unlike TheSize, this accepts a non-square size, but Save writes only its width.
-            m_Size = ssize;
+            m_Size = (Size) size;
             return Convert(bmp);
         }
 

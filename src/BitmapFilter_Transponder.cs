@@ -31,10 +31,10 @@ namespace LordaVo.BitmapHelper
 			CreateMatrix();
 		}
 
-		override public LordaVo.BitmapHelper.Controls.Control_Base SettingsControl {
+		override public Control_Base SettingsControl {
 			get {
 				if (m_SettingsControl == null) {
-					m_SettingsControl = new LordaVo.BitmapHelper.Controls.Control_Transponder(this);
+					m_SettingsControl = new Control_Transponder(this);
 				}
 				return m_SettingsControl;
 			}
@@ -109,9 +109,7 @@ namespace LordaVo.BitmapHelper
 			// DTD referenced by the list file.
 			xmlDoc.XmlResolver = null;
 			xmlDoc.Load(ListFilename);
-			XmlNode node = xmlDoc;
-
-			node = node.SelectSingleNode("Symbols/Symbol");
+			XmlNode node = xmlDoc.SelectSingleNode("Symbols/Symbol");
 			while (node != null) {
 				int nr   = MyConvert.ToInt(node.Attributes["Number"].InnerText);
 				string filename = node.Attributes["Filename"].InnerText;
