@@ -34,9 +34,9 @@ namespace LordaVo.BitmapHelper
         {
             // Only a boxed int is accepted, and anything else is rejected before any pixels are
             // touched.
-            int? size2 = size as int?;
-            if (size2 == null) throw new Exception("BitmapFilter_NoiseReduction needs a valid size object!");
-            m_size = (int)size2;
+            int? sizeValue = size as int?;
+            if (sizeValue == null) throw new Exception("BitmapFilter_NoiseReduction needs a valid size object!");
+            m_size = (int)sizeValue;
             return Convert(source);
         }
         // -------------------------------------------------------------------------
